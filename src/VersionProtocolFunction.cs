@@ -1,0 +1,34 @@
+using DORVINIX.SAT.Fitting.DeviceAccess.FapiFramework.Contracts;
+
+namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
+{
+    /// <summary>
+    /// Asks the device which protocol version it speaks. The answer length passed to the base is 4
+    /// bytes, one Int32.
+    /// </summary>
+    internal class VersionProtocolFunction : FapiProtocolFunctionBase
+    {
+        public VersionProtocolFunction() : base(FapiProtocolFunctions.Version, 4)
+        {
+
+        }
+
+        public int Version { get; private set; }
+
+        public override byte[] SerializeRequest()
+        {
+            var stream1 = new RequestStreamElement32(0);
+            // Only the 5-bit function field is set, so the request is a single 4-byte word.
+            stream1.SetValue(5, 27, (uint)_function); //Function
+
+            return stream1.ToStream();
+        }
+
+        public override void ParseAnswer(byte[] answer)
+        {
+            // BitConverter uses the host's byte order, and it throws if the answer holds fewer
+            // than 4 bytes.
+            Version = System.BitConverter.ToInt32(answer, 0);
+        }
+    }
+}
