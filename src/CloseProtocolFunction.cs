@@ -57,7 +57,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             if (answer.Length > ExpectedAnswerLength) throw new ArgumentException("Answer buffer larger than expected", "answer");
             var answerStreamElement = new RequestStreamElement32(BitConverter.ToUInt32(answer, 0));
             // Answer word: result code in bits 0..7, sequence counter in bits 8..23.
-            ResultCode = (FapiProtocolFunctionResult)answerStreamElement.GetValue(8, 0);
+            ResultCode = (uint)(FapiProtocolFunctionResult)answerStreamElement.GetValue(8, 0);
             SequenceCounter = (uint)answerStreamElement.GetValue(16, 8);
         }
     }

@@ -109,7 +109,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             if (answer.Length > ExpectedAnswerLength) throw new ArgumentException("Array too large");
             // Only the first byte is read as the result code; an empty answer throws
             // IndexOutOfRangeException.
-            ResultCode = (FapiProtocolFunctionResult)answer[0];
+            ResultCode = (uint)(FapiProtocolFunctionResult)answer[0];
         }
     }
 }

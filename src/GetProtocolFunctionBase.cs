@@ -11,7 +11,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
     {
         protected GetProtocolFunctionBase(uint serviceId, uint valueId, bool valueLarger31Bit,
             FapiProtocolFunctions function)
-            : this(serviceId, valueId, function, valueLarger31Bit ? 2*sizeof (UInt32) : sizeof (UInt32))
+            : this(serviceId, valueId, function, (uint)(valueLarger31Bit ? 2*sizeof (UInt32) : sizeof (UInt32)))
         {
         }
 
