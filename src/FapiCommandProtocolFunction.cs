@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DORVINIX.SAT.Fitting.DeviceAccess.FapiFramework.Contracts;
 
 namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
@@ -15,10 +16,9 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
         public FapiCommandProtocolFunction(UInt32 service, UInt32 commandId, IReadOnlyCollection<UInt32> commandParameterValues, UInt32 bitSize)
             : base(FapiProtocolFunctions.Command, 0x01)
         {
-            // This constructor leaves the data descriptions null, so SerializeRequest on such an
-            // instance throws NullReferenceException.
             _service = service;
             _commandId = commandId;
+            _commandDataDescriptions = commandParameterValues.Select(value => new FapiCommandDataDescription(value, bitSize)).ToList();
         }
 
         public FapiCommandProtocolFunction(UInt32 service, UInt32 commandId, IReadOnlyCollection<FapiCommandDataDescription> commandDataDescriptions)

@@ -61,7 +61,9 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             var targetMap = CreateMap(targetData);
             var independentMap = CreateMap(independentData);
 
-            AssignDataSet(targetMap, sourceDataSet.ToList(), independentMap);
+            // The select, close, lock and unlock items the serializer frames each group with have
+            // no counterpart in the exchange.
+            AssignDataSet(targetMap, sourceDataSet.Where(d => !d.IsSelectProgram() && !d.IsClose() && !d.IsLockUnlock()).ToList(), independentMap);
         }
 
         /// <summary>
