@@ -25,9 +25,6 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
         {
             var hashCode = data.Identity?.GetHashCode() ?? 0;
             hashCode = (hashCode*397) ^ (data.Value?.GetHashCode() ?? 0);
-            // ErrorCode affects the hash but not Equals, so two objects that are equal but have
-            // different error codes hash differently.
-            hashCode = (hashCode*397) ^ data.ErrorCode.GetHashCode();
             return hashCode;
         }
     }
