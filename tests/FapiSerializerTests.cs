@@ -11,14 +11,6 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer.Tests
         private static readonly FapiProtocolFunctionFactory _factory = new FapiProtocolFunctionFactory();
         private static readonly FapiSerializer _serializer = new FapiSerializer(_factory);
 
-        private static FapiRequest SerializeIndependent(Workmode workmode, params FapiData[] data)
-        {
-            return _serializer.Serialize(new FapiExchange(new Dictionary<ProgramSlot, FapiDataSet>
-            {
-                [ProgramSlot.Independent] = DataSet(workmode, 1, data)
-            }));
-        }
-
         private static FapiData Set(FapiId id, FapiValue value)
         {
             return new FapiData(id, value);

@@ -6,8 +6,8 @@ using DORVINIX.SAT.Fitting.DeviceAccess.FapiFramework.Contracts;
 namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer.Tests
 {
     /// <summary>
-    /// Reads request bytes as words and writes answer words into answer buffers, as the device's
-    /// transport would.
+    /// Shared by the tests: builds and serializes data sets, reads request bytes as words and
+    /// writes answer words into answer buffers, as the device's transport would.
     /// </summary>
     internal static class RequestWords
     {
@@ -34,6 +34,14 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer.Tests
         public static FapiDataSet DataSet(Workmode workmode, uint programNumber, params FapiData[] data)
         {
             return new FapiDataSet(data, workmode, programNumber);
+        }
+
+        public static FapiRequest SerializeIndependent(Workmode workmode, params FapiData[] data)
+        {
+            return new FapiSerializer(new FapiProtocolFunctionFactory()).Serialize(new FapiExchange(new Dictionary<ProgramSlot, FapiDataSet>
+            {
+                [ProgramSlot.Independent] = DataSet(workmode, 1, data)
+            }));
         }
 
         public static FapiData Get(uint identifier, uint bitCount = 16)
