@@ -11,16 +11,11 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer.Tests
         private static readonly FapiProtocolFunctionFactory _factory = new FapiProtocolFunctionFactory();
         private static readonly FapiSerializer _serializer = new FapiSerializer(_factory);
 
-        private static FapiData Set(FapiId id, FapiValue value)
-        {
-            return new FapiData(id, value);
-        }
-
         [Fact]
         public void Serialize_ReadAndWriteInIndependentSlot_FramesThemWithSelectAndClose()
         {
             var request = SerializeIndependent(Workmode.Independent,
-                Set(new FapiId(3, 7, FapiRequestMode.SetClientInput), new FapiScalarValue(100, 16)),
+                new FapiData(new FapiId(3, 7, FapiRequestMode.SetClientInput), new FapiScalarValue(100, 16)),
                 new FapiData(new FapiId(3, 8, FapiRequestMode.Input), new FapiScalarValue(0, 16)));
 
             var items = Items(request, ProgramSlot.Independent);
@@ -102,9 +97,9 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer.Tests
         public void Serialize_Sets_UseShortFormUpTo1023AndLongFormAbove()
         {
             var request = SerializeIndependent(Workmode.Independent,
-                Set(new FapiId(1, 3, FapiRequestMode.SetClientInput), new FapiScalarValue(1023, 16)),
-                Set(new FapiId(1, 4, FapiRequestMode.SetClientInput), new FapiScalarValue(1024, 16)),
-                Set(new VectorElementFapiId(1, 5, FapiRequestMode.SetClientInput, 6), new FapiScalarValue(9, 16)));
+                new FapiData(new FapiId(1, 3, FapiRequestMode.SetClientInput), new FapiScalarValue(1023, 16)),
+                new FapiData(new FapiId(1, 4, FapiRequestMode.SetClientInput), new FapiScalarValue(1024, 16)),
+                new FapiData(new VectorElementFapiId(1, 5, FapiRequestMode.SetClientInput, 6), new FapiScalarValue(9, 16)));
 
             var items = Items(request, ProgramSlot.Independent);
             Assert.Equal(new[] { (2u << 27) | (1u << 19) | (3u << 11) | 1023u }, Words(items[1].RequestStream));
@@ -116,7 +111,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer.Tests
         public void Serialize_Vectors_PackWholeValuesPerWordInSetAndGet()
         {
             var request = SerializeIndependent(Workmode.Independent,
-                Set(new FapiId(1, 6, FapiRequestMode.SetClientInput), new FapiVectorValue(new List<uint> { 1, 2, 3, 4, 5, 6, 7 }, 10)),
+                new FapiData(new FapiId(1, 6, FapiRequestMode.SetClientInput), new FapiVectorValue(new List<uint> { 1, 2, 3, 4, 5, 6, 7 }, 10)),
                 new FapiData(new FapiId(1, 7, FapiRequestMode.Output), new FapiVectorValue(new List<uint>(new uint[7]), 10)));
 
             var items = Items(request, ProgramSlot.Independent);
