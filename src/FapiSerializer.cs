@@ -41,7 +41,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
                 // An inactive group selects and stores into its own slot, so the slot value
                 // doubles as the program number here, not dataSet.Value.ProgramNumber.
                 IList<FapiRequestData> data = AddControlInformation(requestedData, dataSet.Value.WorkingMode, (uint)dataSet.Key,
-                                                   dataSet.Value.ProgramNumber);
+                                                   (uint)dataSet.Key);
 
                 // Add throws if the active group already used this key.
                 requestDict.Add(dataSet.Key, new FapiDataSet(data, dataSet.Value.WorkingMode, dataSet.Value.ProgramNumber));

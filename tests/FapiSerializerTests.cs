@@ -78,7 +78,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer.Tests
             {
                 [ProgramSlot.Independent] = DataSet(Workmode.Store, 1, Get(1), Get(2)),
                 [(ProgramSlot) 2] = DataSet(Workmode.Active, 2, Get(2), Get(4)),
-                [(ProgramSlot) 3] = DataSet(Workmode.Temporary, 3, Get(5))
+                [(ProgramSlot) 3] = DataSet(Workmode.Temporary, 5, Get(5))
             }));
 
             Assert.Equal(new[] { (ProgramSlot) 2, (ProgramSlot) 3 }, request.Data.Keys.OrderBy(k => k));
