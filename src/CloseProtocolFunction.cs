@@ -10,7 +10,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
     {
         private readonly FapiProtocolFunctionQualifiersForClose _actionType;
 
-        private readonly UInt32 _programNumberNumber;
+        private readonly UInt32 _programNumber;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="CloseProtocolFunction"/> class.
@@ -19,7 +19,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             : base(FapiProtocolFunctions.Close, 4)
         {
             _actionType = actionType;
-            _programNumberNumber = programNumber;
+            _programNumber = programNumber;
             SequenceCounter = 0;
         }
 
@@ -35,7 +35,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             data.SetValue(3, 4, (ulong)_actionType); // ObjectValue
             // Only the low 4 bits of the program number fit, so values above 15 cannot be sent as
             // they are.
-            data.SetValue(4, 0, _programNumberNumber);
+            data.SetValue(4, 0, _programNumber);
 
             return data.ToStream();
         }

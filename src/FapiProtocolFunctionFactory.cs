@@ -108,7 +108,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             if (fapiData.Value is FapiScalarValue)
             {
                 if (fapiData.Identity is VectorElementFapiId)
-                    return CreateGetOutputVectorelementcommand(fapiData);
+                    return CreateGetOutputVectorElementCommand(fapiData);
 
                 return CreateGetOutputScalarCommand(fapiData);
             }
@@ -155,7 +155,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             return new GetInputVectorElementProtocolFunction(fapiData.Identity.Service, fapiData.Identity.Identifier, ((VectorElementFapiId)fapiData.Identity).Index, scalarValue.BitCount > 31);
         }
 
-        private static IFapiGetProtocolFunction CreateGetOutputVectorelementcommand(FapiData fapiData)
+        private static IFapiGetProtocolFunction CreateGetOutputVectorElementCommand(FapiData fapiData)
         {
             var scalarValue = (FapiScalarValue)fapiData.Value;
             return new GetOutputVectorElementProtocolFunction(fapiData.Identity.Service, fapiData.Identity.Identifier, ((VectorElementFapiId)fapiData.Identity).Index, scalarValue.BitCount > 31);

@@ -24,17 +24,17 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             var requestDict = new Dictionary<ProgramSlot, FapiDataSet>();
 
             AddActiveDataSet(exchangeData, requestDict);
-            AddInactiveDatSets(exchangeData, requestDict);
+            AddInactiveDataSets(exchangeData, requestDict);
             // Keys are program slots, so each program gets exactly one group; the active group is
             // added first so inactive sets with the same slot fail instead of overwriting it.
             return new RegularRequest(requestDict);
         }
 
-        private void AddInactiveDatSets(FapiExchange exchangeData, IDictionary<ProgramSlot, FapiDataSet> requestDict)
+        private void AddInactiveDataSets(FapiExchange exchangeData, IDictionary<ProgramSlot, FapiDataSet> requestDict)
         {
-            var inactiveDatasets = GetInactiveDataSets(exchangeData);
+            var inactiveDataSets = GetInactiveDataSets(exchangeData);
 
-            foreach (var dataSet in inactiveDatasets)
+            foreach (var dataSet in inactiveDataSets)
             {
                 IList<FapiRequestData> requestedData = dataSet.Value.Data.Select(CreateRequestData).ToList();
 
@@ -52,27 +52,27 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
         {
             var containsIndependentDataSet = exchangeData.Data.ContainsKey(ProgramSlot.Independent);
             var independentDataSet = GetIndependentDataSet(exchangeData);
-            var activeDependantDataSet = GetActiveDependentDataSet(exchangeData);
+            var activeDependentDataSet = GetActiveDependentDataSet(exchangeData);
 
             // With both shared and active sets present they go out as one group under the active
             // program; the shared slot then gets no group of its own.
-            if (containsIndependentDataSet && activeDependantDataSet != null)
+            if (containsIndependentDataSet && activeDependentDataSet != null)
             {
                 // Shared settings ride with the active program, so their work modes are OR-ed; a
                 // Lock or Unlock flag on either set applies to the whole merged group.
-                Workmode workmode = exchangeData.Data[ProgramSlot.Independent].WorkingMode | activeDependantDataSet.WorkingMode;
+                Workmode workmode = exchangeData.Data[ProgramSlot.Independent].WorkingMode | activeDependentDataSet.WorkingMode;
                 // Union drops duplicates by FapiRequestData equality, so a request present in both
                 // the shared and the active set is sent only once, in its shared position.
-                IList<FapiRequestData> requestData = independentDataSet.Union(activeDependantDataSet.Data.Select(CreateRequestData)).ToList();
+                IList<FapiRequestData> requestData = independentDataSet.Union(activeDependentDataSet.Data.Select(CreateRequestData)).ToList();
                 // The active program is both selected and stored, so the same program number is
                 // passed twice.
-                IList<FapiRequestData> fapiRequestData = AddControlInformation(requestData, workmode, activeDependantDataSet.ProgramNumber,
-                                                                               activeDependantDataSet.ProgramNumber);
+                IList<FapiRequestData> fapiRequestData = AddControlInformation(requestData, workmode, activeDependentDataSet.ProgramNumber,
+                                                                               activeDependentDataSet.ProgramNumber);
                 // The dictionary key is the program number cast to ProgramSlot, so the active
                 // program number must map onto a slot that no inactive set also uses, or Add
                 // throws.
-                requestDict.Add((ProgramSlot)activeDependantDataSet.ProgramNumber,
-                                new FapiDataSet(fapiRequestData, workmode, activeDependantDataSet.ProgramNumber));
+                requestDict.Add((ProgramSlot)activeDependentDataSet.ProgramNumber,
+                                new FapiDataSet(fapiRequestData, workmode, activeDependentDataSet.ProgramNumber));
             }
             else if (containsIndependentDataSet)
             {
@@ -82,14 +82,14 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
                                                                                (uint) ProgramSlot.Independent);
                 requestDict.Add(ProgramSlot.Independent, new FapiDataSet(fapiRequestData, workmode, (uint) ProgramSlot.Independent));
             }
-            else if (activeDependantDataSet != null)
+            else if (activeDependentDataSet != null)
             {
-                Workmode workmode = activeDependantDataSet.WorkingMode;
-                List<FapiRequestData> requestData = activeDependantDataSet.Data.Select(CreateRequestData).ToList();
-                IList<FapiRequestData> fapiRequestData = AddControlInformation(requestData, workmode, activeDependantDataSet.ProgramNumber,
-                                                                               activeDependantDataSet.ProgramNumber);
-                requestDict.Add((ProgramSlot)activeDependantDataSet.ProgramNumber,
-                                new FapiDataSet(fapiRequestData, workmode, activeDependantDataSet.ProgramNumber));
+                Workmode workmode = activeDependentDataSet.WorkingMode;
+                List<FapiRequestData> requestData = activeDependentDataSet.Data.Select(CreateRequestData).ToList();
+                IList<FapiRequestData> fapiRequestData = AddControlInformation(requestData, workmode, activeDependentDataSet.ProgramNumber,
+                                                                               activeDependentDataSet.ProgramNumber);
+                requestDict.Add((ProgramSlot)activeDependentDataSet.ProgramNumber,
+                                new FapiDataSet(fapiRequestData, workmode, activeDependentDataSet.ProgramNumber));
             }
 
         }

@@ -8,11 +8,11 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
     /// </summary>
     internal class SelectProgramProtocolFunction : FapiProtocolFunctionBase
     {
-        private readonly uint _programNumer;
+        private readonly uint _programNumber;
 
         public SelectProgramProtocolFunction(uint programNumber) : base(FapiProtocolFunctions.SelectProgram, 1)
         {
-            _programNumer = programNumber;
+            _programNumber = programNumber;
         }
 
         public override byte[] SerializeRequest()
@@ -20,7 +20,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             var element = new RequestStreamElement32(0);
             element.SetValue(5, 27, (uint) _function, "unknown");
             // The program number field is 4 bits wide, so 0 to 15.
-            element.SetValue(4, 0, _programNumer, "unknown");
+            element.SetValue(4, 0, _programNumber, "unknown");
             return element.ToStream();
         }
 
