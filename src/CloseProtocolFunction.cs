@@ -32,7 +32,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             // Request word layout: function in bits 27..31, action type in bits 4..6, program
             // number in bits 0..3.
             data.SetValue(5, 27, (ulong)_function); // Function
-            data.SetValue(3, 4, (ulong)_actionType); // ObjectValue
+            data.SetValue(3, 4, (ulong)_actionType); // Action type
             // Only the low 4 bits of the program number fit, so values above 15 cannot be sent as
             // they are.
             data.SetValue(4, 0, _programNumber);

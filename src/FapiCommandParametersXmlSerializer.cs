@@ -23,12 +23,12 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
 
             foreach (var actionParameter in command.Parameters)
             {
-                var logItemElement = new XElement("Parameter",
+                var parameterElement = new XElement("Parameter",
                     new XAttribute("Type", XmlTypeNameProvider.GetTypeName(actionParameter)),
                     new XAttribute("Value", actionParameter.Value),
                     new XAttribute("BitSize", actionParameter.BitSize));
 
-                result.Add(logItemElement);
+                result.Add(parameterElement);
             }
 
             return result;

@@ -45,10 +45,10 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             // word count bits 5..10.
             headerData.SetValue(5, 27, (UInt32)_function); //Function
             headerData.SetValue(8, 19, _service); //Service
-            headerData.SetValue(8, 11, _commandId); //Commando
+            headerData.SetValue(8, 11, _commandId); //Command
             // Set to the description count here, then overwritten with the packed word count once
             // the descriptions are packed.
-            headerData.SetValue(6, 5, (UInt32)_commandDataDescriptions.Count); //Datum
+            headerData.SetValue(6, 5, (UInt32)_commandDataDescriptions.Count); //Data words
 
             // With no data only the 4-byte header word is sent.
             if (_commandDataDescriptions.Count == 0)
@@ -56,13 +56,13 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
                 return headerData.ToStream();
             }
 
-            var requestStreamElement32 = new List<RequestStreamElement32>();
+            var requestStreamElements = new List<RequestStreamElement32>();
 
             int valueOffset = 0;
             UInt32 wordCount = 0;
             foreach (var fapiCommandDataDescription in _commandDataDescriptions)
             {
-                AddToRequestStream(fapiCommandDataDescription, ref wordCount, ref valueOffset, requestStreamElement32);
+                AddToRequestStream(fapiCommandDataDescription, ref wordCount, ref valueOffset, requestStreamElements);
             }
 
             // The 6-bit field holds at most 63 data words.
@@ -70,11 +70,11 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
 
             // The header goes in front only after packing, so that AddToRequestStream's "list
             // empty" check starts the first data word.
-            requestStreamElement32.Insert(0, headerData);
+            requestStreamElements.Insert(0, headerData);
 
-            byte[] requestStream = new byte[requestStreamElement32.Count * 4];
+            byte[] requestStream = new byte[requestStreamElements.Count * 4];
             int offset = 0;
-            foreach (var stream in requestStreamElement32)
+            foreach (var stream in requestStreamElements)
             {
                 Buffer.BlockCopy(stream.ToStream(), 0, requestStream, offset, 4);
                 offset += 4;
@@ -87,17 +87,17 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
         /// Packs values from bit 0 upward and opens a new word when the next value would pass bit
         /// 32, e.g. sizes 20, 10, 8 give words [20+10] and [8].
         /// </summary>
-        private static void AddToRequestStream(FapiCommandDataDescription fapiCommandDataDescription, ref UInt32 wordCount, ref int valueOffset, IList<RequestStreamElement32> requestStreamElement32)
+        private static void AddToRequestStream(FapiCommandDataDescription fapiCommandDataDescription, ref UInt32 wordCount, ref int valueOffset, IList<RequestStreamElement32> requestStreamElements)
         {
             // A value never spans two words; a size above 32 still goes into one word.
-            if (requestStreamElement32.Count == 0 || fapiCommandDataDescription.BitSize + valueOffset > 32)
+            if (requestStreamElements.Count == 0 || fapiCommandDataDescription.BitSize + valueOffset > 32)
             {
-                requestStreamElement32.Add(new RequestStreamElement32());
+                requestStreamElements.Add(new RequestStreamElement32());
                 wordCount++;
                 valueOffset = 0;
             }
 
-            requestStreamElement32[requestStreamElement32.Count - 1].SetValue((int)fapiCommandDataDescription.BitSize, valueOffset, fapiCommandDataDescription.Value);
+            requestStreamElements[requestStreamElements.Count - 1].SetValue((int)fapiCommandDataDescription.BitSize, valueOffset, fapiCommandDataDescription.Value);
             valueOffset += (int)fapiCommandDataDescription.BitSize;
         }
 

@@ -76,17 +76,17 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
 
             foreach (var data in targetData)
             {
-                IDictionary<Type, FapiData> fetTargetId;
-                if (!map.TryGetValue(data.Identity, out fetTargetId))
+                IDictionary<Type, FapiData> targetsByType;
+                if (!map.TryGetValue(data.Identity, out targetsByType))
                 {
-                    fetTargetId = new Dictionary<Type, FapiData>();
+                    targetsByType = new Dictionary<Type, FapiData>();
 
-                    map.Add(data.Identity, fetTargetId);   
+                    map.Add(data.Identity, targetsByType);   
                 }
 
-                if (!fetTargetId.ContainsKey(data.Value.GetType()))
+                if (!targetsByType.ContainsKey(data.Value.GetType()))
                 {
-                    fetTargetId[data.Value.GetType()] = data;    
+                    targetsByType[data.Value.GetType()] = data;    
                 }
             }
 
@@ -103,7 +103,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
         {
             // Throws when any target identity has no item with an equal identity in the source, so
             // every target item is given a value.
-            if (CheckSourceContainsAllTargetKeys(targetMap, source))
+            if (IsAnyTargetKeyMissingFromSource(targetMap, source))
             {
                 throw new ArgumentOutOfRangeException("targetMap");
             }            
@@ -142,7 +142,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             target.ErrorCode = item.ErrorCode;
         }
 
-        private static bool CheckSourceContainsAllTargetKeys(IDictionary<FapiId, IDictionary<Type, FapiData>> targetMap, IEnumerable<FapiData> source)
+        private static bool IsAnyTargetKeyMissingFromSource(IDictionary<FapiId, IDictionary<Type, FapiData>> targetMap, IEnumerable<FapiData> source)
         {
             return targetMap.Keys.Any(id => !source.Any(data => Equals(data.Identity, id)));
         }

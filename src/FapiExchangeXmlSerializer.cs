@@ -33,10 +33,10 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
                 exchange.Data.Select(w => new XElement("ProgramSlot",
                     new XAttribute("Name", w.Key),
                     _fapiDataSetXmlSerializer.Serialize(w.Value)));
-            var files = new XElement("ProgramSlots", programSlots);
+            var programSlotsElement = new XElement("ProgramSlots", programSlots);
 
             var fapiExchangeXml = new XDocument(
-                new XElement("FapiExchange", files));
+                new XElement("FapiExchange", programSlotsElement));
             var stringBuilder = new StringBuilder();
             fapiExchangeXml.Save(new StringWriter(stringBuilder));
             var xmlAsString = stringBuilder.ToString();
@@ -45,18 +45,18 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
 
         public FapiExchange Deserialize(string s)
         {
-            var hexadecimalDataSetDictionary = new Dictionary<ProgramSlot, FapiDataSet>();
+            var dataSetDictionary = new Dictionary<ProgramSlot, FapiDataSet>();
             var xmlDoc = XDocument.Parse(s);
             var programSlotsElement = xmlDoc.Root.Elements("ProgramSlots");
             // Descendants also finds nested ProgramSlot elements. A duplicate Name makes
             // Dictionary.Add throw ArgumentException.
-            foreach (var cltProgramElement in programSlotsElement.Descendants("ProgramSlot"))
+            foreach (var programSlotElement in programSlotsElement.Descendants("ProgramSlot"))
             {
-                var programName = XmlAttributeParser.ParseAttributeToEnum<ProgramSlot>(cltProgramElement, "Name");
-                var hexadecimalDataSetElement = cltProgramElement.Element("FapiDataSet");
-                hexadecimalDataSetDictionary.Add(programName, _fapiDataSetXmlSerializer.Deserialize(hexadecimalDataSetElement));
+                var programSlot = XmlAttributeParser.ParseAttributeToEnum<ProgramSlot>(programSlotElement, "Name");
+                var dataSetElement = programSlotElement.Element("FapiDataSet");
+                dataSetDictionary.Add(programSlot, _fapiDataSetXmlSerializer.Deserialize(dataSetElement));
             }
-            return new FapiExchange(hexadecimalDataSetDictionary);
+            return new FapiExchange(dataSetDictionary);
         }
     }
 }

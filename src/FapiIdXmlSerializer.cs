@@ -12,10 +12,10 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
     {
         public XElement Serialize(FapiId id)
         {
-            var vId = id as VectorElementFapiId;
+            var vectorElementId = id as VectorElementFapiId;
             // The vector element check must stay first, since a VectorElementFapiId would
             // otherwise be written without its index.
-            return vId != null ? SerializeVectorElementId(vId) : SerializeFapiId(id);
+            return vectorElementId != null ? SerializeVectorElementId(vectorElementId) : SerializeFapiId(id);
         }
 
         public FapiId Deserialize(XElement element)

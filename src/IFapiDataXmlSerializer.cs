@@ -8,7 +8,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
     /// </summary>
     internal interface IFapiDataXmlSerializer
     {
-        XElement Serialize(FapiData datas);
+        XElement Serialize(FapiData data);
 
         FapiData Deserialize(XElement dataElement);
     }

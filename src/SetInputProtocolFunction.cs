@@ -30,14 +30,14 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
         {
             // Values up to 1023 fit in the 10-bit field of the header word; larger ones need a
             // second word.
-            var is31BitSet = Value > _max10Bit;
+            var valueLarger10Bit = Value > _max10Bit;
             var element = new RequestStreamElement32(0);
             element.SetValue(5, 27, (uint) _function, "unknown");
             element.SetValue(8, 19, ServiceId, "unknown");
             element.SetValue(8, 11, ValueId, "unknown");
             // Bit 10 tells the device a second value word follows.
-            element.SetValue(1, 10, (uint) (is31BitSet ? 1 : 0), "unknown");
-            if (!is31BitSet)
+            element.SetValue(1, 10, (uint) (valueLarger10Bit ? 1 : 0), "unknown");
+            if (!valueLarger10Bit)
             {
                 element.SetValue(10, 0, Value, "unknown");
                 return element.ToStream();

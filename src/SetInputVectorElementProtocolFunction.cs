@@ -14,22 +14,22 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
 
         public override byte[] SerializeRequest()
         {
-            var stream1 = new RequestStreamElement32(0);
+            var headerElement = new RequestStreamElement32(0);
             // Each call reads as (width, offset): 5+27=32, 8+19=27, 8+11=19, 6+5=11, so the fields
             // sit back to back from the top bit down and the lowest 5 bits stay 0. Changing one
             // width means moving every field below it.
-            stream1.SetValue(5, 27, (uint) _function); //Function
-            stream1.SetValue(8, 19, ServiceId); //Service Id
-            stream1.SetValue(8, 11, ValueId); //Value Id
-            stream1.SetValue(6, 5, VectorIndex); //Index
+            headerElement.SetValue(5, 27, (uint) _function); //Function
+            headerElement.SetValue(8, 19, ServiceId); //Service Id
+            headerElement.SetValue(8, 11, ValueId); //Value Id
+            headerElement.SetValue(6, 5, VectorIndex); //Index
 
             // The whole value takes the second 32-bit word, so the request is always 8 bytes: the
             // header word first, then the value.
-            var stream2 = new RequestStreamElement32(Value);
+            var valueElement = new RequestStreamElement32(Value);
 
             var buffer = new byte[8];
-            System.Buffer.BlockCopy(stream1.ToStream(), 0, buffer, 0, 4);
-            System.Buffer.BlockCopy(stream2.ToStream(), 0, buffer, 4, 4);
+            System.Buffer.BlockCopy(headerElement.ToStream(), 0, buffer, 0, 4);
+            System.Buffer.BlockCopy(valueElement.ToStream(), 0, buffer, 4, 4);
 
             return buffer;
         }

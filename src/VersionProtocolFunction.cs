@@ -17,11 +17,11 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
 
         public override byte[] SerializeRequest()
         {
-            var stream1 = new RequestStreamElement32(0);
+            var element = new RequestStreamElement32(0);
             // Only the 5-bit function field is set, so the request is a single 4-byte word.
-            stream1.SetValue(5, 27, (uint)_function); //Function
+            element.SetValue(5, 27, (uint)_function); //Function
 
-            return stream1.ToStream();
+            return element.ToStream();
         }
 
         public override void ParseAnswer(byte[] answer)

@@ -9,9 +9,9 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
         /// With throwException false, a missing attribute gives default(T). A present but bad value
         /// still throws from Enum.Parse.
         /// </summary>
-        public static T ParseAttributeToEnum<T>(this XElement slotElement, string name, bool throwException = true)
+        public static T ParseAttributeToEnum<T>(this XElement element, string name, bool throwException = true)
         {
-            var attribute = slotElement.Attribute(name);
+            var attribute = element.Attribute(name);
             if (attribute != null)
             {
                 // Enum.Parse here is case-sensitive and also accepts numeric strings.
@@ -50,9 +50,9 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             return null;
         }
 
-        public static int ParseAttributeToInt(this XElement dataSetElement, string name, bool throwException = true)
+        public static int ParseAttributeToInt(this XElement element, string name, bool throwException = true)
         {
-            var attribute = dataSetElement.Attribute(name);
+            var attribute = element.Attribute(name);
             if (attribute != null)
             {
                 // Convert uses the current culture. A non-numeric value throws FormatException,
@@ -69,9 +69,9 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             return 0;
         }
 
-        public static uint ParseAttributeToUInt(this XElement dataSetElement, string name, bool throwException = true)
+        public static uint ParseAttributeToUInt(this XElement element, string name, bool throwException = true)
         {
-            var attribute = dataSetElement.Attribute(name);
+            var attribute = element.Attribute(name);
             if (attribute != null)
             {
                 // Negative or out-of-range text throws OverflowException rather than wrapping.
@@ -86,9 +86,9 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             return 0;
         }
 
-        public static string[] ParseAttributeToArray(this XElement dataSetElement, string name, char separator = ',', bool throwException = true)
+        public static string[] ParseAttributeToArray(this XElement element, string name, char separator = ',', bool throwException = true)
         {
-            var attribute = dataSetElement.Attribute(name);
+            var attribute = element.Attribute(name);
             if (attribute != null)
             {
                 // Empty text gives one empty element, not an empty array.
