@@ -21,8 +21,8 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             _indexTo = indexTo;
         }
 
-        private uint _indexFrom { get; }
-        private uint _indexTo { get; }
+        private readonly uint _indexFrom;
+        private readonly uint _indexTo;
 
         public FapiServiceDto Services { get; private set; }
 

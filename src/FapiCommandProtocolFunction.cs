@@ -31,8 +31,8 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
         }
 
         private readonly IReadOnlyCollection<FapiCommandDataDescription> _commandDataDescriptions;
-        private UInt32 _service { get; set; }
-        private UInt32 _commandId { get; set; }
+        private readonly UInt32 _service;
+        private readonly UInt32 _commandId;
 
         /// <summary>
         /// Serialize this instance for sending it over the wire.

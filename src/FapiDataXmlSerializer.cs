@@ -48,15 +48,14 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             if (type == typeof (FapiRequestData))
             {
                 var fapiRequestData = DeserializeFapiRequestData(dataElement, fapiId, fapiValue);
-                // The cast is done after the required parse of ErrorCode.
-                fapiRequestData.ErrorCode = (int) errorCode;
+                fapiRequestData.ErrorCode = errorCode;
                 return fapiRequestData;
             }
 
             // Every other FapiData subtype must have a public constructor taking (FapiId,
             // FapiValue), or CreateInstance throws.
             var fapiData = (FapiData) Activator.CreateInstance(type, fapiId, fapiValue);
-            fapiData.ErrorCode = (int) errorCode;
+            fapiData.ErrorCode = errorCode;
             return fapiData;
         }
 
@@ -72,15 +71,13 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
         private FapiId DeserializeId(XElement element)
         {
             var idElement = element.Element("FapiId");
-            var fapiId = _fapiIdXmlSerializer.Deserialize(idElement);
-            return fapiId;
+            return _fapiIdXmlSerializer.Deserialize(idElement);
         }
 
         private FapiValue DeserializeValue(XElement element)
         {
             var dataElement = element.Element("FapiValue");
-            var fapiValue = _fapiValueXmlSerializer.Deserialize(dataElement);
-            return fapiValue;
+            return _fapiValueXmlSerializer.Deserialize(dataElement);
         }
 
         private FapiRequestData DeserializeFapiRequestData(XContainer element, FapiId fapiId, FapiValue fapiValue)

@@ -39,8 +39,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
                 new XElement("FapiExchange", programSlotsElement));
             var stringBuilder = new StringBuilder();
             fapiExchangeXml.Save(new StringWriter(stringBuilder));
-            var xmlAsString = stringBuilder.ToString();
-            return xmlAsString;
+            return stringBuilder.ToString();
         }
 
         public FapiExchange Deserialize(string s)

@@ -106,19 +106,14 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
         {
             // Sets without the Active flag, excluding the shared slot, each become a separate
             // group framed with their own program selection.
-            return exchangeData.Data.Select(pair => new {pair, workMode = (int) pair.Value.WorkingMode})
-                               .Select(d=> new {d, slot=d.pair.Key })
-                               .Where(d => (d.d.workMode & (int)Workmode.Active) == 0 && d.slot != ProgramSlot.Independent)
-                               .Select(d => d.d.pair)
+            return exchangeData.Data.Where(pair => (pair.Value.WorkingMode & Workmode.Active) == 0 && pair.Key != ProgramSlot.Independent)
                                .ToList();
         }
 
         private static FapiDataSet GetActiveDependentDataSet(FapiExchange exchangeData)
         {
-            return exchangeData.Data.Select(pair => new { pair, workMode = (int)pair.Value.WorkingMode })
-                               .Select(d => new { d, slot =d.pair.Key })
-                               .Where(d => (d.d.workMode & (int)Workmode.Active) != 0 && d.slot !=  ProgramSlot.Independent)
-                               .Select(p => p.d.pair.Value)
+            return exchangeData.Data.Where(pair => (pair.Value.WorkingMode & Workmode.Active) != 0 && pair.Key != ProgramSlot.Independent)
+                               .Select(pair => pair.Value)
                                .SingleOrDefault();
         }
 
@@ -170,8 +165,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             // The answer buffer is sized in advance from the protocol function so the transport
             // knows how many bytes to read back.
             var answer = new byte[protocolFunction.ExpectedAnswerLength];
-            var requestData = new FapiRequestData(new FapiId(0, 0, lockState? FapiRequestMode.Lock: FapiRequestMode.Unlock),new FapiScalarValue(0,4),request,answer);
-            return requestData;
+            return new FapiRequestData(new FapiId(0, 0, lockState? FapiRequestMode.Lock: FapiRequestMode.Unlock),new FapiScalarValue(0,4),request,answer);
         }
 
         private static void AddOpenClose(IList<FapiRequestData> data, Workmode workmode, uint workingProgramNumber, uint programNumberForStorage)
@@ -185,9 +179,8 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             var protocolFunction = new SelectProgramProtocolFunction(workingProgramNumber);
             byte[] request = protocolFunction.SerializeRequest();
             var answer = new byte[protocolFunction.ExpectedAnswerLength];
-            var requestData = new FapiRequestData(new FapiId(0, 0, FapiRequestMode.SelectProgram),
-                                                  new FapiScalarValue(0, 4), request, answer);
-            return requestData;
+            return new FapiRequestData(new FapiId(0, 0, FapiRequestMode.SelectProgram),
+                                       new FapiScalarValue(0, 4), request, answer);
         }
 
         private static FapiRequestData CreateCloseCommand(Workmode workmode, uint programNumberForStorage)
@@ -216,8 +209,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
             var answer = new byte[protocolFunction.ExpectedAnswerLength];
             // Control requests use identity (0, 0, mode) with a placeholder scalar; the close uses
             // 16 bits where select and lock use 4.
-            var requestData = new FapiRequestData(new FapiId(0, 0, FapiRequestMode.Close), new FapiScalarValue(0, 16), request, answer);
-            return requestData;
+            return new FapiRequestData(new FapiId(0, 0, FapiRequestMode.Close), new FapiScalarValue(0, 16), request, answer);
         }
 
         private FapiRequestData CreateRequestData(FapiData data)

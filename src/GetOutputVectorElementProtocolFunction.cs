@@ -13,7 +13,7 @@ namespace DORVINIX.SAT.Fitting.DeviceAccess.FapiSerializer
         {
             _index = index;
         }
-        private uint _index { get; }
+        private readonly uint _index;
 
         public override byte[] SerializeRequest()
         {
